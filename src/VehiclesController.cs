@@ -206,7 +206,8 @@ public class VehiclesController : MonoBehaviour
             {
                 NoIrregularities.Add(irregularitiesList.NoIrregularities[i]);
             }
-            // For two-item results the third slot is hidden. Its text is left as it was.
+            // For two-item results the third slot is hidden and its text left as it was; the
+            // three-item results show it again.
             gameManager.text_3.gameObject.transform.parent.gameObject.SetActive(false);
             int v = Random.Range(0, NoIrregularities.Count);
             gameManager.text_1.text = NoIrregularities[v];
@@ -248,6 +249,7 @@ public class VehiclesController : MonoBehaviour
                 {
                     MinorInfraction.Add(irregularitiesList.MinorInfraction[i]);
                 }
+                gameManager.text_3.gameObject.transform.parent.gameObject.SetActive(true);
                 int v1 = Random.Range(0, MinorInfraction.Count);
                 gameManager.text_1.text = MinorInfraction[v1];
                 MinorInfraction.Remove(MinorInfraction[v1]);
@@ -295,6 +297,7 @@ public class VehiclesController : MonoBehaviour
                 {
                     DangerousIrregularitiesList.Add(irregularitiesList.DangerousIrregularities[i]);
                 }
+                gameManager.text_3.gameObject.transform.parent.gameObject.SetActive(true);
                 // The minor pick is taken straight from the shared list. Removing it from the
                 // dangerous copy only matters if the same string appears in both lists.
                 int v1 = Random.Range(0, irregularitiesList.MinorInfraction.Count);
