@@ -101,7 +101,7 @@ public class UIData : MonoBehaviour
     {
         Debug.Log("显示原生icon");
         if(s_jo!=null)
-        {if( PlayerPrefs.GetInt("showads",0)!=1)
+        {if( PlayerPrefs.GetInt("isshowads",0)!=1)
         s_jo.CallStatic("showAdiconInGame");
         }
     }
