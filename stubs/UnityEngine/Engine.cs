@@ -97,16 +97,13 @@ namespace UnityEngine
         internal static List<GameObject> Active() => objects.Where(g => g.activeInHierarchy).ToList();
 
         static List<MonoBehaviour> Behaviours() =>
-            Active().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
+            Active().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         static void Each(string message)
         {
-            foreach (var behaviour in Behaviours().Where(b => b.started))
+            foreach (var behaviour in Behaviours().Where(b => b.started && b.isActiveAndEnabled))
             {
-                if (behaviour.isActiveAndEnabled)
-                {
-                    Send(behaviour, message);
-                }
+                Send(behaviour, message);
             }
         }
 
