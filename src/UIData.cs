@@ -162,7 +162,7 @@ public class UIData : MonoBehaviour
     //概率函数
     public bool Probability(int id)
     {
-        if (UnityEngine.Random.Range(1, 101) < id)
+        if (UnityEngine.Random.Range(1, 101) <= id)
         {
             return true;
         }

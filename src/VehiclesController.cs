@@ -100,7 +100,7 @@ public class VehiclesController : MonoBehaviour
         RaycastHit hit;
         // Catch makes the stop happen only once, even though the ray keeps hitting the patrol car
         // every frame after.
-        if (Physics.Raycast(transform.position, Forward, out hit, 100) && hit.transform.tag == "Police Car" && Catch == false)
+        if (Physics.Raycast(transform.position, Forward - transform.position, out hit, 100) && hit.transform.tag == "Police Car" && Catch == false)
         {
             gameManager.TargetVehicale = gameObject;
             // The car is only pulled over when it is level with or left of the patrol car in x and

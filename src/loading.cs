@@ -15,7 +15,7 @@ public class loading : MonoBehaviour
     {
         // Date becomes a compact key, e.g. 2024:03:07 gives "20240307", compared with the stored
         // check-in day.
-        var nowtime = DateTime.Now.ToString("yyyy:MM:dd").Split(':');
+        var nowtime = DateTime.Now.ToString("yyyy':'MM':'dd").Split(':');
         var tody = nowtime[0] + nowtime[1] + nowtime[2];
         print("登录日====="+tody);
         // Default "1" never matches a date key, so a first launch always counts as a new day.

@@ -11,7 +11,7 @@ public class qiandao : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var nowtime = DateTime.Now.ToString("yyyy:MM:dd").Split(':');
+        var nowtime = DateTime.Now.ToString("yyyy':'MM':'dd").Split(':');
         var tody= nowtime[0]+nowtime[1]+nowtime[2];
         newday = tody;
         // Marks the slots already claimed this week, e.g. daynum 9 gives slot 2 and marks children

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -19,6 +20,7 @@ public class Jobs
     public Jobs()
     {
         Console.SetOut(screen);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         PlayerPrefs.DeleteAll();
         Player.Start();
     }
@@ -56,9 +58,9 @@ public class Jobs
     static string RightCall(VehiclesController car) => Speed(car) <= 40 ? "LetGo" : Speed(car) < 50 ? "Fine" : "Arrest";
 
     /// <summary>Pulls over a car that is close ahead, and waits for the punishment menu.</summary>
-    static VehiclesController StopACar()
+    static VehiclesController StopACar(float within = 30f)
     {
-        Poll(() => Cars().Any(c => c.transform.position.z > 10f && c.transform.position.z < 30f), 20f);
+        Poll(() => Cars().Any(c => c.transform.position.z > 10f && c.transform.position.z < within), 20f);
         Play("click PullOver");
         Poll(() => Shown("PunishmentMenu"), 5f);
         return Manager.TargetVehicale.GetComponent<VehiclesController>();
@@ -100,6 +102,13 @@ public class Jobs
         Play("wait 2.5");
         Assert.True(Shown("Tap To Start"));
         Assert.False(Shown("CheckIn"));
+
+        // A device whose time separator is a dot.
+        CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+        PlayerPrefs.DeleteAll();
+        SceneManager.LoadScene("Game");
+        Play("wait 2.5");
+        Assert.True(Shown("CheckIn"));
     }
 
     [Fact]
@@ -115,6 +124,13 @@ public class Jobs
         Assert.False(Shown("CheckIn"));
         Assert.Equal(10, PlayerPrefs.GetInt("daynum"));
         Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("newday"));
+
+        CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetInt("daynum", 9);
+        SceneManager.LoadScene("Game");
+        Play("wait 2.5");
+        Assert.True(GameObject.Find("CheckIn").transform.GetChild(2).GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]
@@ -183,6 +199,17 @@ public class Jobs
         Assert.Contains(Manager.text_2.text, expected);
         Assert.Equal(colour, Manager.text_2.transform.parent.GetComponent<Image>().color);
         Assert.Contains("activity: showAdInGame(noshow)", Printed());
+
+        // A lane away from the world origin, pulled over as soon as a car is in reach: the patrol
+        // car stops across the lane.
+        foreach (var spawn in Manager.SpawnPosition)
+        {
+            spawn.position = new Vector3(-6f, 0f, 90f);
+        }
+        Judge(RightCall(car));
+        var patrol = Object.FindObjectOfType<ScanerController>().transform;
+        car = StopACar(34f);
+        Assert.InRange(patrol.position.x, -7.5f, -4.5f);
     }
 
     [Fact]
