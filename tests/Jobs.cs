@@ -66,6 +66,15 @@ public class Jobs
         return Manager.TargetVehicale.GetComponent<VehiclesController>();
     }
 
+    /// <summary>A fresh start of the Game scene on a new day, after daynum check-ins.</summary>
+    static void NewDay(int daynum)
+    {
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetInt("daynum", daynum);
+        SceneManager.LoadScene("Game");
+        Play("wait 2.5");
+    }
+
     static void Judge(string call) => Play("click " + call, "click Sure", "wait 1.3");
 
     static int CompleteDay()
@@ -105,9 +114,7 @@ public class Jobs
 
         // A device whose time separator is a dot.
         CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
-        PlayerPrefs.DeleteAll();
-        SceneManager.LoadScene("Game");
-        Play("wait 2.5");
+        NewDay(0);
         Assert.True(Shown("CheckIn"));
     }
 
@@ -126,10 +133,7 @@ public class Jobs
         Assert.Equal(DateTime.Now.ToString("yyyyMMdd"), PlayerPrefs.GetString("newday"));
 
         CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
-        PlayerPrefs.DeleteAll();
-        PlayerPrefs.SetInt("daynum", 9);
-        SceneManager.LoadScene("Game");
-        Play("wait 2.5");
+        NewDay(9);
         Assert.True(GameObject.Find("CheckIn").transform.GetChild(2).GetChild(0).gameObject.activeSelf);
     }
 
@@ -139,10 +143,8 @@ public class Jobs
         Play("wait 5");
         foreach (var (day, pay) in new[] { (0, 500), (1, 500), (3, 1000), (5, 2000), (6, 0) })
         {
-            PlayerPrefs.DeleteAll();
-            PlayerPrefs.SetInt("daynum", day);
-            SceneManager.LoadScene("Game");
-            Play("wait 2.5", "click Claim");
+            NewDay(day);
+            Play("click Claim");
             Assert.Equal(pay, Money);
             Assert.Equal(day == 6 ? 1 : 0, PlayerPrefs.GetInt("5"));
         }
