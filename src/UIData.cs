@@ -136,10 +136,9 @@ public class UIData : MonoBehaviour
 
     public static bool isNewDay()
     {
-        if (!PlayerPrefs.GetString("AllDay").Contains(DateTime.Now.ToLongDateString().ToString()))
+        if (!PlayerPrefs.GetString("AllDay").Contains(DateTime.Now.ToLongDateString()))
         {
-            string tempString = PlayerPrefs.GetString("AllDay");
-            PlayerPrefs.SetString("AllDay", tempString + "/" + DateTime.Now.ToLongDateString().ToString());
+            PlayerPrefs.SetString("AllDay", PlayerPrefs.GetString("AllDay") + "/" + DateTime.Now.ToLongDateString());
 
             return true;
         }
