@@ -271,20 +271,20 @@ public class VehiclesController : MonoBehaviour
                 gameManager.text_1.transform.parent.gameObject.GetComponent<Image>().color = Color.red;
                 gameManager.text_2.transform.parent.gameObject.GetComponent<Image>().color = Color.red;
                 gameManager.text_3.transform.parent.gameObject.GetComponent<Image>().color = Color.red;
-                List<string> MinorInfraction = new List<string>();
-                MinorInfraction.Capacity = irregularitiesList.DangerousIrregularities.Count;
+                List<string> DangerousIrregularitiesList = new List<string>();
+                DangerousIrregularitiesList.Capacity = irregularitiesList.DangerousIrregularities.Count;
                 for (int i = 0; i < irregularitiesList.DangerousIrregularities.Count; i++)
                 {
-                    MinorInfraction.Add(irregularitiesList.DangerousIrregularities[i]);
+                    DangerousIrregularitiesList.Add(irregularitiesList.DangerousIrregularities[i]);
                 }
                 gameManager.text_3.gameObject.transform.parent.gameObject.SetActive(false);
-                int v1 = Random.Range(0, MinorInfraction.Count);
-                gameManager.text_1.text = MinorInfraction[v1];
-                MinorInfraction.Remove(MinorInfraction[v1]);
+                int v1 = Random.Range(0, DangerousIrregularitiesList.Count);
+                gameManager.text_1.text = DangerousIrregularitiesList[v1];
+                DangerousIrregularitiesList.Remove(DangerousIrregularitiesList[v1]);
                 gameManager.text_3.gameObject.transform.parent.gameObject.SetActive(false);
-                int v2 = Random.Range(0, MinorInfraction.Count);
-                gameManager.text_2.text = MinorInfraction[v2];
-                MinorInfraction.Remove(MinorInfraction[v2]);
+                int v2 = Random.Range(0, DangerousIrregularitiesList.Count);
+                gameManager.text_2.text = DangerousIrregularitiesList[v2];
+                DangerousIrregularitiesList.Remove(DangerousIrregularitiesList[v2]);
             }
             else if(s == 1)
             {
