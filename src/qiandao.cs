@@ -12,8 +12,7 @@ public class qiandao : MonoBehaviour
     void Start()
     {
         var nowtime = DateTime.Now.ToString("yyyy':'MM':'dd").Split(':');
-        var tody= nowtime[0]+nowtime[1]+nowtime[2];
-        newday = tody;
+        newday = nowtime[0]+nowtime[1]+nowtime[2];
         // Marks the slots already claimed this week, e.g. daynum 9 gives slot 2 and marks children
         // 1 and 2.
         var sheng = PlayerPrefs.GetInt("daynum",0) % 7;
