@@ -210,7 +210,7 @@ public class Jobs
         }
         Judge(RightCall(car));
         var patrol = Object.FindObjectOfType<ScanerController>().transform;
-        car = StopACar(34f);
+        StopACar(34f);
         Assert.InRange(patrol.position.x, -7.5f, -4.5f);
     }
 
